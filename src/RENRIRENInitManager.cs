@@ -23,5 +23,6 @@ public class RENRIRENInitManager : MonoBehaviour
         Debug.Log("Init On App Launch");
         AppsFlyerTrackerCallbacks.instance.OnAppLaunch();
         FB.Init();
+        RENRIRENGlobalParams.instance.UpdateParams();
     }
 }

@@ -170,7 +170,7 @@ public class RENRIRENPlayerData2 : MonoBehaviour
 
     public void UpdateLevelStatuses()
     {
-        if (RENRIRENCommonUtils.IsHuiyuan())
+        if (RENRIRENVipManager.GetIsVIP())
         {
             //会员解锁所有关卡
             List<int> newKeys = new List<int>();
