@@ -233,7 +233,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            method.Invoke(this, null);
+            method.Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null);
             return true;
         }
 
