@@ -68,7 +68,6 @@ namespace UnityEngine
 
         public bool activeSelf { get; private set; } = true;
         public Transform transform { get; }
-        public GameObject gameObject { get { return this; } }
 
         public bool activeInHierarchy
         {
