@@ -44,7 +44,7 @@ public class GlobalParamsTests : SceneTest
         RunUntilParamsArrive();
         Assert.True(RENRIRENGlobalParams.IsShMs());
         Assert.Equal((1, 1), (completions, finishes));
-        Assert.Contains("Purchaser initialized", log.ToString());
+        Assert.Single(Regex.Matches(log.ToString(), "Purchaser initialized"));
     }
 
     [Fact]
