@@ -124,7 +124,7 @@ public class RENRIRENGlobalParams : MonoBehaviour {
 
         isRequesting = true;
 
-        var url = String.Format("{0}/v1/zhipei/juquan?ms={1}&aq={2}&media={3}", "https://api.puzzleapp.example", instance.data.ms, AppsFlyerTrackerCallbacks.instance.afStatus == "Non-organic" ? "fou" : "shi", AppsFlyerTrackerCallbacks.instance.afMediaSource);
+        var url = String.Format("{0}/v1/zhipei/juquan?ms={1}&aq={2}&media={3}", "https://api.puzzleapp.example", instance.data.ms, AppsFlyerTrackerCallbacks.instance.afStatus == "Non-organic" ? "fou" : "shi", Uri.EscapeDataString(AppsFlyerTrackerCallbacks.instance.afMediaSource));
         using (UnityWebRequest www = UnityWebRequest.Get(url))
         {
             Debug.Log("GET " + url);
@@ -132,7 +132,7 @@ public class RENRIRENGlobalParams : MonoBehaviour {
             www.timeout = 10;
             www.SetRequestHeader("User-Agent", CommonKeyDefine.kUserAgent);
             yield return www.SendWebRequest();
-            if (www.isNetworkError)
+            if (www.isNetworkError || www.isHttpError)
             {
                 Debug.Log("Update Params Error: " + www.error);
                 if (string.IsNullOrEmpty(data.ms))

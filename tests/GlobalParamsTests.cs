@@ -1,6 +1,7 @@
 /*
  * Remote params: the request, the answer applied and saved, the network-error fallback.
  */
+using System;
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -45,6 +46,17 @@ public class GlobalParamsTests : SceneTest
         Assert.True(RENRIRENGlobalParams.IsShMs());
         Assert.Equal((1, 1), (completions, finishes));
         Assert.Single(Regex.Matches(log.ToString(), "Purchaser initialized"));
+    }
+
+    [Fact]
+    public void HttpErrorStatusIsNotTakenForParams()
+    {
+        StartServer("{\"data\":{\"ms\":\"ql\"}}");
+        Environment.SetEnvironmentVariable("URL_MAP", Environment.GetEnvironmentVariable("URL_MAP") + "/missing");
+        Start();
+        RunUntilParamsArrive();
+        Assert.True(RENRIRENGlobalParams.IsShMs());
+        Assert.False(RENRIRENGlobalParams.instance.HaveLocal());
     }
 
     [Fact]

@@ -35,6 +35,7 @@ namespace UnityEngine.Networking
 
         public int timeout;
         public bool isNetworkError { get; private set; }
+        public bool isHttpError { get; private set; }
         public string error { get; private set; }
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
 
@@ -75,6 +76,11 @@ namespace UnityEngine.Networking
                 using (HttpResponseMessage response = await client.SendAsync(request, cancellation.Token))
                 {
                     downloadHandler.text = await response.Content.ReadAsStringAsync(cancellation.Token);
+                    if ((int)response.StatusCode >= 400)
+                    {
+                        isHttpError = true;
+                        error = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
+                    }
                 }
             }
             catch (Exception e) when (e is HttpRequestException || e is OperationCanceledException)
