@@ -32,9 +32,9 @@ public class RENRIRENPlayerData : MonoBehaviour
     
     public void LoadData()
     {
-        if (File.Exists(Application.persistentDataPath + "/userInfo1.dat"))
+        if (File.Exists(Application.persistentDataPath + CommonKeyDefine.PlayInfoPath))
         {
-            string json = File.ReadAllText(Application.persistentDataPath + "/userInfo1.dat");
+            string json = File.ReadAllText(Application.persistentDataPath + CommonKeyDefine.PlayInfoPath);
 
             PlayerDataObj data = JsonConvert.DeserializeObject<PlayerDataObj>(json);
 
@@ -48,10 +48,10 @@ public class RENRIRENPlayerData : MonoBehaviour
             isFirstLoad = true;
             levelArr = new List<List<int>>();
 
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < CommonKeyDefine.TOTAL_LEVEL; i++)
             {
                 List<int> _levelArr = new List<int>();
-                for (int j = 0; j < 20; j++)
+                for (int j = 0; j < CommonKeyDefine.STAGES_PER_LEVEL; j++)
                 {
                     _levelArr.Add(0);
                 }
@@ -59,9 +59,9 @@ public class RENRIRENPlayerData : MonoBehaviour
             }
 
             levelUnlock = new List<int>();
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < CommonKeyDefine.TOTAL_LEVEL; i++)
             {
-                if (i < 1)
+                if (i < CommonKeyDefine.FREE_LEVEL_COUNT)
                 {
                     levelUnlock.Add(1);
                 }
@@ -84,7 +84,7 @@ public class RENRIRENPlayerData : MonoBehaviour
             numberOfHints = numberOfHints
         };
 
-        File.WriteAllText(Application.persistentDataPath + "/userInfo1.dat", JsonConvert.SerializeObject(data));
+        File.WriteAllText(Application.persistentDataPath + CommonKeyDefine.PlayInfoPath, JsonConvert.SerializeObject(data));
     }
 
     public int CheckFinishCountInLevel(int level)
@@ -103,7 +103,7 @@ public class RENRIRENPlayerData : MonoBehaviour
     private bool CheckFinishLevel(int level)
     {
         int finishCount = CheckFinishCountInLevel(level);
-        if (finishCount >= 20)
+        if (finishCount >= CommonKeyDefine.STAGES_PER_LEVEL)
             return true;
 
         return false;
@@ -137,15 +137,15 @@ public class RENRIRENPlayerData : MonoBehaviour
 
     private void FinishBigStage(int bigLevel)
     {
-        int bigLevelIndex = Mathf.FloorToInt(bigLevel / 20);
-        int miniLevelIndex = bigLevel % 20;
+        int bigLevelIndex = Mathf.FloorToInt(bigLevel / CommonKeyDefine.STAGES_PER_LEVEL);
+        int miniLevelIndex = bigLevel % CommonKeyDefine.STAGES_PER_LEVEL;
         FinishStage(bigLevelIndex, miniLevelIndex);
     }
 
     public void FinishStage(int level, int stage)
     {
         levelArr[level][stage] = 1;
-        if (CheckFinishCountInLevel(level) >= 10 && level + 1 < 6)
+        if (CheckFinishCountInLevel(level) >= CommonKeyDefine.COUNT_TO_NEXT && level + 1 < CommonKeyDefine.TOTAL_LEVEL)
             levelUnlock[level + 1] = 1;
 
         SaveData();
