@@ -48,19 +48,19 @@ public class RENRIRENGlobalParams : MonoBehaviour {
     {
         public int version;
         public bool fv;
-        public string ms = "sh";
+        public string ms = CommonKeyDefine.msSH;
         public string[] sc = new string[] {};
         public int sc_type = 1;
         public string vip_product_id = CommonKeyDefine.kVipProductId;
-        public string vip_price = "$9.99";
-        public string vip_lasttime = "1 WEEK";
+        public string vip_price = CommonKeyDefine.kVipPrice;
+        public string vip_lasttime = CommonKeyDefine.kVipLasttime;
         public string vip_month_product_id = CommonKeyDefine.kVipMonthProductId;
-        public string vip_month_price = "$19.99";
-        public string vip_month_lasttime = "1 MONTH";
+        public string vip_month_price = CommonKeyDefine.kVipMonthPrice;
+        public string vip_month_lasttime = CommonKeyDefine.kVipMonthLasttime;
         public string vip_year_product_id = CommonKeyDefine.kVipYearProductId;
-        public string vip_year_price = "$47.99";
-        public string vip_year_per_month_price = "$3.99";
-        public string vip_year_lasttime = "1 YEAR";
+        public string vip_year_price = CommonKeyDefine.kVipYearPrice;
+        public string vip_year_per_month_price = CommonKeyDefine.kVipYearPerMonthPrice;
+        public string vip_year_lasttime = CommonKeyDefine.kVipYearLasttime;
         public string vip_ql_product_id = CommonKeyDefine.kVipProductId;
         public string main_vip_type = "year";
         public bool xs_close = true;
@@ -74,8 +74,6 @@ public class RENRIRENGlobalParams : MonoBehaviour {
         public ResponseDataObj data;
     }
     
-    private const string localPath = "/SBSGlobalParamsInfo.dat";
-
     public GlobalParamsObj data;
     public ResponseObj responseObj;
 
@@ -107,7 +105,7 @@ public class RENRIRENGlobalParams : MonoBehaviour {
 
     public bool HaveLocal()
     {
-        if (File.Exists(Application.persistentDataPath + localPath))
+        if (File.Exists(Application.persistentDataPath + CommonKeyDefine.GlobalLocalPath))
         {
             return true;
         }
@@ -129,7 +127,7 @@ public class RENRIRENGlobalParams : MonoBehaviour {
         {
             Debug.Log("GET " + url);
             Debug.Log("User-Agent " + CommonKeyDefine.kUserAgent);
-            www.timeout = 10;
+            www.timeout = CommonKeyDefine.kTimeOut;
             www.SetRequestHeader("User-Agent", CommonKeyDefine.kUserAgent);
             yield return www.SendWebRequest();
             if (www.isNetworkError || www.isHttpError)
@@ -137,7 +135,7 @@ public class RENRIRENGlobalParams : MonoBehaviour {
                 Debug.Log("Update Params Error: " + www.error);
                 if (string.IsNullOrEmpty(data.ms))
                 {
-                    data.ms = "sh";
+                    data.ms = CommonKeyDefine.msSH;
                 }
             }
             else
@@ -168,9 +166,9 @@ public class RENRIRENGlobalParams : MonoBehaviour {
         {
             data = new ResponseDataObj()
         };
-        if (File.Exists(Application.persistentDataPath + localPath))
+        if (File.Exists(Application.persistentDataPath + CommonKeyDefine.GlobalLocalPath))
         {
-            string json = File.ReadAllText(Application.persistentDataPath + localPath);
+            string json = File.ReadAllText(Application.persistentDataPath + CommonKeyDefine.GlobalLocalPath);
 
             instance.data = JsonUtility.FromJson<GlobalParamsObj>(json);
 
@@ -196,7 +194,7 @@ public class RENRIRENGlobalParams : MonoBehaviour {
 
     void SaveData()
     {
-        File.WriteAllText(Application.persistentDataPath + localPath, JsonUtility.ToJson(instance.data));
+        File.WriteAllText(Application.persistentDataPath + CommonKeyDefine.GlobalLocalPath, JsonUtility.ToJson(instance.data));
     }
 
     void FromJsonObjOverWriteInstance(ResponseDataObj dataObj)
@@ -246,11 +244,11 @@ public class RENRIRENGlobalParams : MonoBehaviour {
 
     public static bool IsShMs()
     {
-        return instance.data.ms == "sh";
+        return instance.data.ms == CommonKeyDefine.msSH;
     }
 
     public static bool IsQlMs()
     {
-        return instance.data.ms == "ql";
+        return instance.data.ms == CommonKeyDefine.msQL;
     }
 }
