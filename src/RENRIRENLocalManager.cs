@@ -28,8 +28,7 @@ public class RENRIRENLocalManager : MonoBehaviour
             return defaultValue;
 
         string value;
-        bool flag = localDic.TryGetValue(key, out value);
-        if (flag && !string.IsNullOrEmpty(value))
+        if (localDic.TryGetValue(key, out value) && !string.IsNullOrEmpty(value))
         {
             Debug.Log("value:"+value);
             return value;

@@ -24,7 +24,7 @@ public class RENRIRENSubscribeQl : MonoBehaviour
         if (RENRIRENGlobalParams.instance.data.scType == 2)
         {
             image.gameObject.SetActive(true);
-            string filePath = System.IO.Path.Combine(Application.persistentDataPath, "VipImage.png");
+            string filePath = Path.Combine(Application.persistentDataPath, "VipImage.png");
             if (File.Exists(filePath))
             {
                 FileStream fileStream = new FileStream(filePath, FileMode.Open);         // 打开文件留作读取
@@ -58,7 +58,7 @@ public class RENRIRENSubscribeQl : MonoBehaviour
 
     void Update()
     {
-        Transform btnTransform = base.transform.Find("Button");
+        Transform btnTransform = transform.Find("Button");
         if (btnTransform == null) { return; }
         GameObject btn = btnTransform.gameObject;
 
