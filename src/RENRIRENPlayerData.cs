@@ -50,12 +50,12 @@ public class RENRIRENPlayerData : MonoBehaviour
 
             for (int i = 0; i < CommonKeyDefine.TOTAL_LEVEL; i++)
             {
-                List<int> _levelArr = new List<int>();
+                List<int> stageArr = new List<int>();
                 for (int j = 0; j < CommonKeyDefine.STAGES_PER_LEVEL; j++)
                 {
-                    _levelArr.Add(0);
+                    stageArr.Add(0);
                 }
-                levelArr.Add(_levelArr);
+                levelArr.Add(stageArr);
             }
 
             levelUnlock = new List<int>();
@@ -89,9 +89,9 @@ public class RENRIRENPlayerData : MonoBehaviour
 
     public int CheckFinishCountInLevel(int level)
     {
-        var levelArr = this.levelArr[level];
+        var stageArr = this.levelArr[level];
         int count = 0;
-        foreach (var stageFinishState in levelArr)
+        foreach (var stageFinishState in stageArr)
         {
             if (stageFinishState == 1)
                 count++;
@@ -135,11 +135,11 @@ public class RENRIRENPlayerData : MonoBehaviour
         }
     }
 
-    private void FinishBigStage(int bigLevel)
+    private void FinishBigStage(int bigStage)
     {
-        int bigLevelIndex = Mathf.FloorToInt(bigLevel / CommonKeyDefine.STAGES_PER_LEVEL);
-        int miniLevelIndex = bigLevel % CommonKeyDefine.STAGES_PER_LEVEL;
-        FinishStage(bigLevelIndex, miniLevelIndex);
+        int levelIndex = Mathf.FloorToInt(bigStage / CommonKeyDefine.STAGES_PER_LEVEL);
+        int stageIndex = bigStage % CommonKeyDefine.STAGES_PER_LEVEL;
+        FinishStage(levelIndex, stageIndex);
     }
 
     public void FinishStage(int level, int stage)

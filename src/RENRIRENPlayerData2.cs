@@ -73,8 +73,7 @@ public class RENRIRENPlayerData2 : MonoBehaviour
         //获取通关数据
         string passedlevel = TotalStageCrossed[levelIndex];
         string[] leveldataArr = passedlevel.Split(',');
-        int numCount = leveldataArr.Length - 1;
-        return numCount;
+        return leveldataArr.Length - 1;
     }
 
     public bool IsStageCrossed(int levelIndex, int stageToWatch)
@@ -101,9 +100,9 @@ public class RENRIRENPlayerData2 : MonoBehaviour
         if (!IsStageCrossed(levelIndex,stage))
         {
             //存数据
-            string scoreNumbers = TotalStageCrossed[levelIndex];
-            scoreNumbers = scoreNumbers + "," + stage;
-            TotalStageCrossed[levelIndex] = scoreNumbers;
+            string crossedStages = TotalStageCrossed[levelIndex];
+            crossedStages = crossedStages + "," + stage;
+            TotalStageCrossed[levelIndex] = crossedStages;
             SaveData();
         }
     }
